@@ -1,0 +1,7 @@
+namespace BririBex.AssetManagement
+{
+    public static class Configuration
+    {
+        public const string AssetBundleFileExtension = ".assetbundle";
+    }
+}
