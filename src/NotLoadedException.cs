@@ -1,0 +1,13 @@
+using System;
+
+namespace BririBex.AssetManagement
+{
+/// <summary>
+/// Thrown when an asset or bundle is asked for, or unloaded, before it has been loaded.
+/// </summary>
+public class NotLoadedException : Exception
+{
+    public NotLoadedException (string message) : base (message) {
+    }
+}
+}

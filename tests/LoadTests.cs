@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BririBex.AssetManagement.Loaders;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace BririBex.AssetManagement.Tests
+{
+public class LoadTests
+{
+    [Theory]
+    [InlineData (false, false)]
+    [InlineData (true, false)]
+    [InlineData (true, true)]
+    public void LoadsAndRecordsAResourcesAsset (bool async, bool throughBundlesLoader) {
+        var game = new Game ();
+        var resources = throughBundlesLoader ? game.Resources : new ResourceManager (new ResourcesContentLoader (game.Queue));
+        object wall = null;
+        resources.Load ("textures/wall", async, (name, asset) => wall = asset);
+        game.Run ();
+
+        Assert.Equal ("wall", ((Object)wall).name);
+        Assert.True (resources.IsLoaded ("textures/wall"));
+        Assert.Same (wall, resources ["textures/wall"]);
+        Assert.Equal (1, resources.Count);
+        // A recorded name is answered at once, with no frame run.
+        object again = null;
+        resources.Load ("textures/wall", async, (name, asset) => again = asset);
+        Assert.Same (wall, again);
+        Assert.Throws<NotLoadedException> (() => resources ["textures/floor"]);
+    }
+
+    [Theory]
+    [InlineData (false)]
+    [InlineData (true)]
+    public void LoadAllHandsEveryAssetOfAResourcesFolderToTheCallback (bool async) {
+        var game = new Game ();
+        var resources = new ResourceManager (new ResourcesContentLoader (game.Queue));
+        string[] names = null;
+        resources.LoadAll ("textures", async, (location, assets) => names = assets.Select (a => ((Object)a).name).ToArray ());
+        game.Run ();
+
+        Assert.Equal (new[] { "floor", "wall" }, names);
+        Assert.Equal (0, resources.Count);
+    }
+
+    [Theory]
+    [InlineData (false)]
+    [InlineData (true)]
+    public void LoadsABundleFromAStreamingAssetsFile (bool async) {
+        var game = new Game ();
+        var order = new List<string> ();
+        game.Bundles.Loaded += (name, bundle) => order.Add ("Loaded " + name);
+        AssetBundle ui = null;
+        game.Bundles.LoadBundle ("ui", async, (name, bundle) => {
+            order.Add ("callback " + name);
+            ui = bundle;
+        });
+        game.Run ();
+
+        Assert.Equal (new[] { "callback ui", "Loaded ui" }, order);
+        Assert.Equal ("ui.assetbundle", ui.name);
+        Assert.True (game.Bundles.IsLoaded ("ui"));
+        Assert.Same (ui, game.Bundles ["ui"]);
+        Assert.Equal (1, game.Bundles.Count);
+        // A loaded bundle is answered at once, and Loaded is not raised again.
+        AssetBundle again = null;
+        game.Bundles.LoadBundle ("ui", async, (name, bundle) => again = bundle);
+        Assert.Same (ui, again);
+        Assert.Equal (2, order.Count);
+        Assert.Throws<NotLoadedException> (() => game.Bundles ["fx"]);
+    }
+
+    [Fact]
+    public void LoadsABundleFromMemoryThroughTheIOWrapper () {
+        var game = new Game (fromMemory: true);
+        game.Bundles.LoadBundle ("ui", async: true);
+        // The async load waits for its read.
+        Assert.False (game.Bundles.IsLoaded ("ui"));
+        game.Run ();
+        Assert.Equal ("ui.assetbundle", game.Bundles ["ui"].name);
+
+        game.Bundles.LoadBundle ("fx", async: false);
+        Assert.Equal ("fx", game.Bundles ["fx"].name);
+
+        var error = Assert.Throws<IOException> (() => game.Bundles.LoadBundle ("none", async: false));
+        Assert.Contains (Path.Combine ("Assets", "StreamingAssets") + "/none.assetbundle", error.Message);
+    }
+}
+}
