@@ -103,9 +103,9 @@ public class AssetBundleManager : IAssetBundleManager
     public void UnloadAllBundles () {
         // Unloaded handlers run during this enumeration, so they must not load or unload bundles
         // here. Changing the dictionary would break the loop.
-        foreach (var bundle in loadedAssetBundles.Values) {
-            string name = bundle.name;
-            bundle.Unload (true);
+        foreach (var pair in loadedAssetBundles) {
+            string name = pair.Key;
+            pair.Value.Unload (true);
             Unloaded?.Invoke (name, true);
         }
         // The dictionary is cleared after the loop because removing entries inside the foreach
@@ -119,12 +119,12 @@ public class AssetBundleManager : IAssetBundleManager
     }
 
     /// <summary>
-    /// bundleObject must be an AssetBundle or the cast throws. Add throws if the same name is
-    /// already recorded.
+    /// bundleObject must be an AssetBundle or the cast throws. Indexer assignment overwrites, so a
+    /// reused load that completes twice keeps the latest bundle instead of throwing.
     /// </summary>
     private void OnBundleLoadComplete (string bundleName, object bundleObject) {
         var bundle = (AssetBundle)bundleObject;
-        loadedAssetBundles.Add (bundleName, bundle);
+        loadedAssetBundles [bundleName] = bundle;
 
         // The entry is removed before the callback runs, so it is cleared even if the callback
         // throws. The per-request callback runs before the global Loaded event.

@@ -178,7 +178,7 @@ public class ResourceManager : IResourceManager, IDisposable
             loadSceneEvents [sceneName] = onLoadComplete;
 
         // Scene loads are placed ahead of already queued asset loads.
-        contentLoader.LoadScene (sceneName, async, OnAssetLoadStart, onLoadComplete, addToFront: true);
+        contentLoader.LoadScene (sceneName, async, OnAssetLoadStart, OnSceneLoadAllComplete, addToFront: true);
     }
 
     /// <summary>
@@ -277,7 +277,7 @@ public class ResourceManager : IResourceManager, IDisposable
         // Removal is deferred because the dictionary cannot change while its keys are being
         // enumerated.
         for (int i = 0; i < removeLater.Count; i++)
-            loadedAssets.Remove (removeLater [i]);
+            UnloadAsset (removeLater [i], loadedAssets [removeLater [i]]);
     }
 
     /// <summary>

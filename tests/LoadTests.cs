@@ -88,5 +88,65 @@ public class LoadTests
         var error = Assert.Throws<IOException> (() => game.Bundles.LoadBundle ("none", async: false));
         Assert.Contains (Path.Combine ("Assets", "StreamingAssets") + "/none.assetbundle", error.Message);
     }
+
+    [Theory]
+    [InlineData (false)]
+    [InlineData (true)]
+    public void LoadsAnAssetOutOfALoadedBundle (bool async) {
+        var game = new Game ();
+        Assert.Throws<NotLoadedException> (() => game.Resources.Load ("ui:Button", async));
+        game.Bundles.LoadBundle ("ui", async);
+        game.Run ();
+
+        object button = null;
+        game.Resources.Load ("ui:Button", async, (name, asset) => button = asset);
+        game.Run ();
+        Assert.Equal ("Button", ((Object)button).name);
+        Assert.Same (button, game.Resources ["ui:Button"]);
+    }
+
+    [Theory]
+    [InlineData (false)]
+    [InlineData (true)]
+    public void LoadsAllAssetsOfALoadedBundle (bool async) {
+        var game = new Game ();
+        game.Bundles.LoadBundle ("ui", async);
+        game.Run ();
+
+        string[] names = null;
+        game.Resources.LoadAll ("ui", async, (location, assets) => names = assets.Select (a => ((Object)a).name).ToArray ());
+        game.Run ();
+        Assert.Equal (new[] { "Button", "Panel" }, names);
+    }
+
+    [Fact]
+    public void LoadsASceneAheadOfQueuedLoads () {
+        var game = new Game (fromMemory: true);
+        var done = new List<string> ();
+        // The held read of "fx" keeps the queue busy, so the loads below wait.
+        game.Bundles.LoadBundle ("fx");
+        game.Resources.Load ("textures/wall", true, (name, asset) => done.Add (name));
+        game.Resources.LoadScene ("Level", true, (name, scene) => done.Add ("replaced " + name));
+        // As with Load, a later callback for a waiting scene replaces the earlier one.
+        game.Resources.LoadScene ("Level", true, (name, scene) => done.Add (name));
+        game.Run ();
+        Assert.Equal (new[] { "Level", "textures/wall" }, done);
+
+        game.Resources.LoadScene ("Menu", false, (name, scene) => done.Add (name));
+        Assert.Equal ("Menu", done.Last ());
+    }
+
+    [Fact]
+    public void ABundleAskedForTwiceWhileItsLoadWaitsIsLoadedOnce () {
+        var game = new Game (fromMemory: true);
+        var loaded = new List<string> ();
+        game.Bundles.LoadBundle ("fx");
+        game.Bundles.LoadBundle ("ui");
+        game.Bundles.LoadBundle ("ui", true, (name, bundle) => loaded.Add (name));
+        game.Run ();
+
+        Assert.Equal (new[] { "ui" }, loaded);
+        Assert.Equal (2, game.Bundles.Count);
+    }
 }
 }
