@@ -232,7 +232,9 @@ public class ResourceManager : IResourceManager, IDisposable
 
     private void OnAssetLoadComplete (string resourceName, object asset) {
         // Indexer assignment overwrites, so a name completed twice keeps the latest object instead
-        // of throwing.
+        // of throwing, and the earlier object's reverse record is dropped.
+        if (loadedAssets.TryGetValue (resourceName, out var previous))
+            loadedKeys.Remove (previous);
         loadedAssets [resourceName] = asset;
         loadedKeys [asset] = resourceName;
 
@@ -309,7 +311,10 @@ public class ResourceManager : IResourceManager, IDisposable
             // Unity's API must be called from the main thread, and the finalizer does not run
             // there, so the cleanup pass only happens on an explicit Dispose.
             if (disposing) {
-                // dispose of everything
+                // dispose of everything: the records are dropped first, so the cleanup pass can
+                // free the assets
+                loadedKeys.Clear ();
+                loadedAssets.Clear ();
                 UnityEngine.Resources.UnloadUnusedAssets ();
             }
 

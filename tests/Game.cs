@@ -68,8 +68,15 @@ public class HeldReads : IIOWrapper
 
     public void ReadFromFileAsync (string path, byte[] buffer, Action<byte[], long, Exception> onComplete) {
         held.Add (() => {
-            ReadFromFile (path, out var bytes, out long numBytes);
-            onComplete (bytes, numBytes, null);
+            byte[] bytes = null;
+            long numBytes = 0;
+            Exception error = null;
+            try {
+                ReadFromFile (path, out bytes, out numBytes);
+            } catch (IOException e) {
+                error = e;
+            }
+            onComplete (bytes, numBytes, error);
         });
     }
 

@@ -87,6 +87,13 @@ public class LoadTests
 
         var error = Assert.Throws<IOException> (() => game.Bundles.LoadBundle ("none", async: false));
         Assert.Contains (Path.Combine ("Assets", "StreamingAssets") + "/none.assetbundle", error.Message);
+
+        // A failed async read ends the load, and its error comes out of the frame that completes it.
+        game.Bundles.LoadBundle ("none");
+        game.Reads.Finish ();
+        error = Assert.Throws<IOException> (() => game.Frames.Frame ());
+        Assert.Contains ("/none.assetbundle", error.Message);
+        Assert.False (game.Loader.Busy);
     }
 
     [Theory]
@@ -147,6 +154,27 @@ public class LoadTests
 
         Assert.Equal (new[] { "ui" }, loaded);
         Assert.Equal (2, game.Bundles.Count);
+    }
+
+    [Fact]
+    public void ABundleLoadReusesNoWaitingLoadOfAnotherKindWithItsName () {
+        var game = new Game (fromMemory: true);
+        game.Bundles.LoadBundle ("ui", false);
+        game.Bundles.LoadBundle ("fx");
+        game.Resources.LoadAll ("ui");
+        game.Bundles.UnloadBundle ("ui", unloadAssets: false);
+        game.Bundles.LoadBundle ("ui");
+        game.Run ();
+        Assert.True (game.Bundles.IsLoaded ("ui"));
+
+        // A scene may share a bundle's name.
+        game.Bundles.UnloadBundle ("fx");
+        game.Bundles.UnloadBundle ("ui");
+        game.Bundles.LoadBundle ("fx");
+        game.Resources.LoadScene ("ui");
+        game.Bundles.LoadBundle ("ui");
+        game.Run ();
+        Assert.Equal ("ui.assetbundle", game.Bundles ["ui"].name);
     }
 }
 }

@@ -56,15 +56,14 @@ public class UnloadTests
     }
 
     [Fact]
-    public void ADisposedResourceManagerStopsListeningAndRefusesCalls () {
+    public void ADisposedResourceManagerDropsItsRecordsAndRefusesCalls () {
         var game = new Game ();
         game.Bundles.LoadBundle ("ui", false);
         game.Resources.Load ("ui:Button", false);
         game.Resources.Dispose ();
 
-        game.Bundles.UnloadBundle ("ui");
-        Assert.Equal (1, game.Resources.Count);
-        Assert.NotNull (game.Resources ["ui:Button"]);
+        Assert.Equal (0, game.Resources.Count);
+        Assert.Throws<NotLoadedException> (() => game.Resources ["ui:Button"]);
         Assert.Throws<ObjectDisposedException> (() => game.Resources.Load ("textures/wall"));
         Assert.Throws<ObjectDisposedException> (() => game.Resources.Unload ("ui:Button"));
     }

@@ -14,6 +14,7 @@ public class BundleMemoryLoadOperation : ContentLoadOperation
     private AssetBundle loadedBundle;
     private AssetBundleCreateRequest request;
     private bool isDone;
+    private Exception readException;
 
     public override bool IsDone {
         get { return (Async && request != null && request.isDone) || isDone; }
@@ -23,6 +24,10 @@ public class BundleMemoryLoadOperation : ContentLoadOperation
         get {
             if (!Async)
                 return loadedBundle;
+            // A failed async read is thrown when the load completes, as a failed sync read is
+            // thrown from StartLoad.
+            if (readException != null)
+                throw new IOException ("Couldn't read bundle at path " + bundlePath + ". Inspect the inner exception for more details.", readException);
 
             return request.assetBundle;
         }
@@ -39,12 +44,16 @@ public class BundleMemoryLoadOperation : ContentLoadOperation
     public override void StartLoad () {
         base.StartLoad ();
         // The file is read first and the bundle is created from its bytes. The request stays null
-        // until the read callback runs, so IsDone stays false in between, and no request is made
-        // on a read error.
+        // until the read callback runs, so IsDone stays false in between. A read error makes no
+        // request and ends the load with the error kept.
         if (Async)
             ioWrapper.ReadFromFileAsync (bundlePath, (byte [])null, (bytes, numBytes, exception) => {
                 if (exception == null)
                     request = AssetBundle.LoadFromMemoryAsync (bytes);
+                else {
+                    readException = exception;
+                    isDone = true;
+                }
             });
         else {
             byte [] bin;

@@ -38,7 +38,7 @@ public abstract class ContentLoaderBase<TLoadOperation> : IContentLoader where T
 
     /// <inheritdoc cref="IContentLoader.LoadItem"/>
     public bool LoadItem (string resourceName, bool @async, Action<string> onLoadStart = null, Action<string, object> onLoadComplete = null, bool addToFront = false) {
-        // A queued operation with the same name is reused and given the new callbacks, so no
+        // A queued single load with the same name is reused and given the new callbacks, so no
         // duplicate load is created.
         var opNode = FindInQueueByResourceName (resourceName, QueueFindMode.SingleLoad);
         if (opNode != null) {
@@ -96,11 +96,13 @@ public abstract class ContentLoaderBase<TLoadOperation> : IContentLoader where T
     /// <param name="searchMode">The kind of operations to look for</param>
     /// <returns>The node in the queue, that holds the load operation, or null if it was no found</returns>
     protected virtual LinkedListNode<ContentLoadOperation> FindInQueueByResourceName (string resourceName, QueueFindMode searchMode) {
-        // This is a linear scan from the front that matches by name only and returns the first
-        // hit.
+        // This is a linear scan from the front that returns the first operation with the name
+        // whose kind matches the search mode.
         var node = LoadQueue.First;
         while (node != null) {
-            if (node.Value.ResourceName == resourceName)
+            bool multiLoad = node.Value is ContentMultiLoadOperation multi && multi.DoingMultiLoad;
+            bool sceneLoad = node.Value is SceneManagerSceneLoadOperation;
+            if (node.Value.ResourceName == resourceName && (searchMode == QueueFindMode.Any || (searchMode == QueueFindMode.SingleLoad && !multiLoad && !sceneLoad) || (searchMode == QueueFindMode.MultiLoad && multiLoad) || (searchMode == QueueFindMode.SceneLoad && sceneLoad)))
                 return node;
             node = node.Next;
         }
