@@ -17,18 +17,18 @@ namespace BririBex.AssetManagement.Loaders
 
         public bool LoadAllItems(string resourceLocation, bool async, System.Action<string> onLoadStart = null, System.Action<string, object[]> onAllLoadsComplete = null, bool addToFront = false)
         {
-            var asyncMultiOperation = FindInQueueByResourceName(resourceLocation, QueueFindMode.MultiLoad);
-            if (asyncMultiOperation != null && asyncMultiOperation.Value is ContentMultiLoadOperation asyncLoad)
+            var multiLoadNode = FindInQueueByResourceName(resourceLocation, QueueFindMode.MultiLoad);
+            if (multiLoadNode != null && multiLoadNode.Value is ContentMultiLoadOperation multiLoad)
             {
                 if (onLoadStart != null)
-                    asyncLoad.LoadStarted += onLoadStart;
+                    multiLoad.LoadStarted += onLoadStart;
                 if (onAllLoadsComplete != null)
-                    asyncLoad.AllLoadsCompleted += onAllLoadsComplete;
+                    multiLoad.AllLoadsCompleted += onAllLoadsComplete;
 
                 if (addToFront)
                 {
-                    LoadQueue.Remove(asyncMultiOperation);
-                    LoadQueue.AddFirst(asyncMultiOperation);
+                    LoadQueue.Remove(multiLoadNode);
+                    LoadQueue.AddFirst(multiLoadNode);
                 }
 
                 return false;
@@ -49,18 +49,18 @@ namespace BririBex.AssetManagement.Loaders
 
         public bool LoadScene(string sceneName, bool async, System.Action<string> onLoadStart = null, System.Action<string, object> onLoadComplete = null, bool addToFront = true)
         {
-            var sceneLinkedListNode = FindInQueueByResourceName(sceneName, QueueFindMode.SceneLoad);
-            if (sceneLinkedListNode != null)
+            var sceneNode = FindInQueueByResourceName(sceneName, QueueFindMode.SceneLoad);
+            if (sceneNode != null)
             {
                 if (onLoadStart != null)
-                    sceneLinkedListNode.Value.LoadStarted += onLoadStart;
+                    sceneNode.Value.LoadStarted += onLoadStart;
                 if (onLoadComplete != null)
-                    sceneLinkedListNode.Value.LoadCompleted += onLoadComplete;
+                    sceneNode.Value.LoadCompleted += onLoadComplete;
 
                 if (addToFront)
                 {
-                    LoadQueue.Remove(sceneLinkedListNode);
-                    LoadQueue.AddFirst(sceneLinkedListNode);
+                    LoadQueue.Remove(sceneNode);
+                    LoadQueue.AddFirst(sceneNode);
                 }
 
                 return false;
@@ -79,9 +79,9 @@ namespace BririBex.AssetManagement.Loaders
 
         protected override LinkedListNode<ContentLoadOperation> FindInQueueByResourceName(string resourceName, QueueFindMode searchMode)
         {
-            for (LinkedListNode<ContentLoadOperation> linkedListNode = LoadQueue.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+            for (LinkedListNode<ContentLoadOperation> node = LoadQueue.First; node != null; node = node.Next)
             {
-                var operation = linkedListNode.Value;
+                var operation = node.Value;
 
                 if (operation.ResourceName != resourceName)
                     continue;
@@ -89,21 +89,21 @@ namespace BririBex.AssetManagement.Loaders
                 switch (searchMode)
                 {
                     case QueueFindMode.Any:
-                        return linkedListNode;
+                        return node;
 
                     case QueueFindMode.SingleLoad:
-                        if (operation is TNormalLoadOperation loadNormaloperation && !loadNormaloperation.DoingMultiLoad)
-                            return linkedListNode;
+                        if (operation is TNormalLoadOperation singleLoad && !singleLoad.DoingMultiLoad)
+                            return node;
                         break;
 
                     case QueueFindMode.MultiLoad:
-                        if (operation is TNormalLoadOperation loadMultioperation && loadMultioperation.DoingMultiLoad)
-                            return linkedListNode;
+                        if (operation is TNormalLoadOperation multiLoad && multiLoad.DoingMultiLoad)
+                            return node;
                         break;
 
                     case QueueFindMode.SceneLoad:
                         if (operation is TSceneLoadOperation)
-                            return linkedListNode;
+                            return node;
                         break;
 
                     default:
