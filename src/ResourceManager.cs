@@ -178,7 +178,7 @@ public class ResourceManager : IResourceManager, IDisposable
             loadSceneEvents [sceneName] = onLoadComplete;
 
         // Scene loads are placed ahead of already queued asset loads.
-        contentLoader.LoadScene (sceneName, async, OnAssetLoadStart, OnSceneLoadAllComplete, addToFront: true);
+        contentLoader.LoadScene (sceneName, async, OnAssetLoadStart, OnSceneLoadComplete, addToFront: true);
     }
 
     /// <summary>
@@ -255,10 +255,10 @@ public class ResourceManager : IResourceManager, IDisposable
         }
     }
 
-    private void OnSceneLoadAllComplete (string resourceLocation, object scene) {
-        if (loadSceneEvents.TryGetValue (resourceLocation, out var action)) {
-            action.Invoke (resourceLocation, scene);
-            loadSceneEvents.Remove (resourceLocation);
+    private void OnSceneLoadComplete (string sceneName, object scene) {
+        if (loadSceneEvents.TryGetValue (sceneName, out var action)) {
+            action.Invoke (sceneName, scene);
+            loadSceneEvents.Remove (sceneName);
         }
     }
 
