@@ -104,9 +104,8 @@ public class AssetBundleManager : IAssetBundleManager
         // Unloaded handlers run during this enumeration, so they must not load or unload bundles
         // here. Changing the dictionary would break the loop.
         foreach (var pair in loadedAssetBundles) {
-            string name = pair.Key;
             pair.Value.Unload (true);
-            Unloaded?.Invoke (name, true);
+            Unloaded?.Invoke (pair.Key, true);
         }
         // The dictionary is cleared after the loop because removing entries inside the foreach
         // would invalidate the enumerator.

@@ -47,7 +47,7 @@ public class BundleMemoryLoadOperation : ContentLoadOperation
         // until the read callback runs, so IsDone stays false in between. A read error makes no
         // request and ends the load with the error kept.
         if (Async)
-            ioWrapper.ReadFromFileAsync (bundlePath, (byte [])null, (bytes, numBytes, exception) => {
+            ioWrapper.ReadFromFileAsync (bundlePath, null, (bytes, numBytes, exception) => {
                 if (exception == null)
                     request = AssetBundle.LoadFromMemoryAsync (bytes);
                 else {
