@@ -26,12 +26,12 @@ public abstract class ContentMultiLoadOperation : ContentLoadOperation
     public abstract object[] LoadedAssets { get; }
 
     /// <summary>
-    /// Calls AllLoadsCompleted of Load sarted by ASSET_LOCATION.
+    /// Raised with all loaded assets when a load of a resource location completes.
     /// </summary>
     public event Action<string, object[]> AllLoadsCompleted;
 
     /// <summary>
-    /// True if Load is started by ASSET_LOCATION.
+    /// True if the load is of all assets at a resource location.
     /// </summary>
     public bool DoingMultiLoad { get; }
 
